@@ -1,0 +1,9 @@
+namespace StateBehaviour
+{
+    public interface State
+    {
+        void Enter();
+        State Process();
+        void Exit();
+    }
+}
