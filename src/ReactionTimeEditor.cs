@@ -296,7 +296,7 @@ public class ReactionTimeEditor : Singleton<ReactionTimeEditor>
     {
         var velocities = isRight ? cr.rightVelocities : cr.leftVelocities;
 
-        int index = velocities.FindLastIndex(x => x.time < targetTime);
+        int index = velocities.FindLastIndex(x => x.time < targetTime + 0.5f);
 
         Debug.Log(" -> Target : " + targetTime + " ms -> index = " + index);
 
@@ -334,7 +334,7 @@ public class ReactionTimeEditor : Singleton<ReactionTimeEditor>
 
             Debug.Log(" -> End of backward falling curve at " + index + "(" + velocities[index].time + " ms)");
 
-            return velocities[index].time;
+            return velocities[index].time - 0.5f;
         }
     }
 
