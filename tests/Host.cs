@@ -30,6 +30,7 @@ static class Host
         var path = Path.GetTempFileName();
         File.WriteAllText(path, recording);
         StaticVR_Manager.Load(path);
+        File.Delete(path);
     }
 
     public static void Wait(float seconds)
