@@ -97,7 +97,7 @@ public static class StepUtilities
         for(int i = 0; i < stepInfo.stepNumber + 1f && min <= currentGraduation && currentGraduation <= max; i++)
         {
             result.Add(currentGraduation);
-            currentGraduation += step;
+            currentGraduation = (startPointIsMax ? max : min) + (i + 1) * step;
         }
 
         return result;

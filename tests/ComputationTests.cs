@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using MCT;
 using UnityEngine;
@@ -27,24 +28,38 @@ public class ComputationTests
     }
 
     [Fact]
-    public void VelocitiesTopBottomWithoutDataAfterTheReactionAreZero()
+    public void VelocitiesTopBottomStopAtTheEndPhaseAndAreZeroWithoutData()
     {
         var records = new[] { 0f, 0.1f, 0.2f }.Select(time => new Record<Vector2> { Time = time, Value = Vector2.one * time });
 
         Assert.Equal((0f, 0f), Computer.ComputeVelocitiesTopBottom(records, 1, 2));
+
+        var lean = Enumerable.Range(0, 201).Select(i => i * 0.02f).Select(time => new Record<Vector2>
+        {
+            Time = time,
+            Value = new Vector2(0, time <= 1 ? 0.01f * time : time <= 2 ? 0.01f * (2 - time) : 0)
+        });
+        var (top, bottom) = Computer.ComputeVelocitiesTopBottom(lean, 0, 2);
+        Assert.True(top > 0.05f);
+        Assert.Equal(top, bottom, 2);
     }
 
     [Fact]
     public void ResultsAddDivideAndWriteJson()
     {
-        var first = new Result { FootResults = (new OneFootResult { ReactionTime = 0.1f, ReactionStrength = 2 }, new OneFootResult { ReactionTime = 0.3f, ReactionStrength = 4 }), WeightSymmetry = 0.2f };
-        var second = new Result { FootResults = (new OneFootResult { ReactionTime = 0.3f, ReactionStrength = 4 }, new OneFootResult { ReactionTime = 0.1f, ReactionStrength = 2 }) };
+        var first = new Result { FootResults = (new OneFootResult { ReactionTime = 0.1f, EndPhaseTime = 0.5f, ReactionStrength = 2 }, new OneFootResult { ReactionTime = 0.3f, ReactionStrength = 4 }), WeightSymmetry = 0.2f };
+        var second = new Result { FootResults = (new OneFootResult { ReactionTime = 0.3f, EndPhaseTime = 0.7f, ReactionStrength = 4 }, new OneFootResult { ReactionTime = 0.1f, ReactionStrength = 2 }) };
 
         var mean = (first.EstimateVelocitiesFromFootResults() + second.EstimateVelocitiesFromFootResults()) / 2;
 
         Assert.Equal((0.2f, 0.2f, 3f, 3f, 0.1f, 6f), (mean.FootResults.Left.ReactionTime, mean.FootResults.Right.ReactionTime,
             mean.FootResults.Left.ReactionStrength, mean.FootResults.Right.ReactionStrength, mean.WeightSymmetry, mean.ReactionStrength));
-        Assert.Equal("{ \"left\": { \"reaction_time\": 0.1, \"end_phase_time\": 0, \"reaction_strength\": 2 }, \"right\": { \"reaction_time\": 0.3, \"end_phase_time\": 0, \"reaction_strength\": 4 }, \"weight_symmetry\": 0.2 }", first.ToJson());
+        Assert.Equal(0.6f, mean.FootResults.Left.EndPhaseTime, 4);
+        var culture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        culture.NumberFormat.NumberDecimalSeparator = ",";
+        CultureInfo.CurrentCulture = culture;
+        Assert.Equal("{ \"left\": { \"reaction_time\": 0.1, \"end_phase_time\": 0.5, \"reaction_strength\": 2 }, \"right\": { \"reaction_time\": 0.3, \"end_phase_time\": 0, \"reaction_strength\": 4 }, \"weight_symmetry\": 0.2 }", first.ToJson());
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         var scaled = ((SideValues<float>)(1f, 2f)).Map(value => value * 10);
         Assert.Equal((10f, 20f), (scaled.Left, scaled.Right));
     }
@@ -54,6 +69,8 @@ public class ComputationTests
     {
         Assert.Equal(new[] { 0f, 2, 4, 6, 8, 10 }, StepUtilities.GetGraduations(0, 10, 6));
         Assert.Equal(new[] { 10f, 8, 6, 4, 2, 0 }, StepUtilities.GetGraduations(0, 10, 6, true));
+        var tenths = StepUtilities.GetGraduations(0, 1, 11);
+        Assert.Equal((11, 1f), (tenths.Count, tenths.Last()));
         var stepInfo = StepUtilities.GetSimpleStepInfo(0, 0.7f, 5);
         Assert.Equal((0.2f, 4f, 0.8f), (MathF.Round(stepInfo.simpleStep, 4), stepInfo.stepNumber, MathF.Round(stepInfo.maxStep, 4)));
 

@@ -151,7 +151,7 @@ namespace MCT
         public static (float velocityTop, float velocityBottom) ComputeVelocitiesTopBottom(IEnumerable<Record<Vector2>> records, float reactionTime, float endPhaseTime)
         {
             var resampled = Resample(records.Select(record => new Record<float> { Time = record.Time, Value = record.Value.y }));
-            var recordsSelection = resampled.FindAll(record => reactionTime <= record.Time).ToList();
+            var recordsSelection = resampled.FindAll(record => reactionTime <= record.Time && record.Time <= endPhaseTime).ToList();
             var firstVelocity = 0F;
             var secondVelocity = 0F;
 

@@ -21,12 +21,12 @@ namespace MCT
 
 		public static OneFootResult operator + (OneFootResult a, OneFootResult b)
 		{
-			return new OneFootResult { ReactionTime = a.ReactionTime + b.ReactionTime, ReactionStrength = a.ReactionStrength + b.ReactionStrength };
+			return new OneFootResult { ReactionTime = a.ReactionTime + b.ReactionTime, EndPhaseTime = a.EndPhaseTime + b.EndPhaseTime, ReactionStrength = a.ReactionStrength + b.ReactionStrength };
 		}
 
 		public static OneFootResult operator * (OneFootResult a, float multiplier)
 		{
-			return new OneFootResult { ReactionTime = a.ReactionTime * multiplier, ReactionStrength = a.ReactionStrength * multiplier };
+			return new OneFootResult { ReactionTime = a.ReactionTime * multiplier, EndPhaseTime = a.EndPhaseTime * multiplier, ReactionStrength = a.ReactionStrength * multiplier };
 		}
 
 		public static OneFootResult operator / (OneFootResult a, float divider)
@@ -36,7 +36,7 @@ namespace MCT
 
 		public string ToJson ()
 		{
-			return $"{{ \"reaction_time\": {this.ReactionTime}, \"end_phase_time\": {this.EndPhaseTime}, \"reaction_strength\": {this.ReactionStrength} }}";
+			return System.FormattableString.Invariant ($"{{ \"reaction_time\": {this.ReactionTime}, \"end_phase_time\": {this.EndPhaseTime}, \"reaction_strength\": {this.ReactionStrength} }}");
 		}
 	}
 }

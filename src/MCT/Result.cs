@@ -65,7 +65,7 @@ namespace MCT
 
 		public string ToJson ()
 		{
-			return $"{{ \"left\": {this.FootResults.Left.ToJson()}, \"right\": {this.FootResults.Right.ToJson()}, \"weight_symmetry\": {this.WeightSymmetry} }}";
+			return System.FormattableString.Invariant ($"{{ \"left\": {this.FootResults.Left.ToJson()}, \"right\": {this.FootResults.Right.ToJson()}, \"weight_symmetry\": {this.WeightSymmetry} }}");
 		}
 	}
 }
