@@ -55,11 +55,18 @@ public class ComputationTests
         Assert.Equal((0.2f, 0.2f, 3f, 3f, 0.1f, 6f), (mean.FootResults.Left.ReactionTime, mean.FootResults.Right.ReactionTime,
             mean.FootResults.Left.ReactionStrength, mean.FootResults.Right.ReactionStrength, mean.WeightSymmetry, mean.ReactionStrength));
         Assert.Equal(0.6f, mean.FootResults.Left.EndPhaseTime, 4);
+        var original = CultureInfo.CurrentCulture;
         var culture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
         culture.NumberFormat.NumberDecimalSeparator = ",";
         CultureInfo.CurrentCulture = culture;
-        Assert.Equal("{ \"left\": { \"reaction_time\": 0.1, \"end_phase_time\": 0.5, \"reaction_strength\": 2 }, \"right\": { \"reaction_time\": 0.3, \"end_phase_time\": 0, \"reaction_strength\": 4 }, \"weight_symmetry\": 0.2 }", first.ToJson());
-        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        try
+        {
+            Assert.Equal("{ \"left\": { \"reaction_time\": 0.1, \"end_phase_time\": 0.5, \"reaction_strength\": 2 }, \"right\": { \"reaction_time\": 0.3, \"end_phase_time\": 0, \"reaction_strength\": 4 }, \"weight_symmetry\": 0.2 }", first.ToJson());
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = original;
+        }
         var scaled = ((SideValues<float>)(1f, 2f)).Map(value => value * 10);
         Assert.Equal((10f, 20f), (scaled.Left, scaled.Right));
     }
