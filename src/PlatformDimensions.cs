@@ -1,9 +1,9 @@
-using Solvira;
-using Solvira.Device.Platform;
-using Solvira.PatientManager.Core;
-using Solvira.PatientManager.Settings;
-using Solvira.Tools;
-using Solvira.Tools.PackageData;
+using Virtualis;
+using Virtualis.Device.Platform;
+using Virtualis.PatientManager.Core;
+using Virtualis.PatientManager.Settings;
+using Virtualis.Tools;
+using Virtualis.Tools.PackageData;
 using UnityEngine;
 
 public static class PlatformDimensions

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
-using Solvira;
+using Virtualis;
 
 public class ReactionTimeEditor : Singleton<ReactionTimeEditor>
 {
@@ -223,13 +223,13 @@ public class ReactionTimeEditor : Singleton<ReactionTimeEditor>
                 {
                     Debug.Log("Condition " + c + " trial " + t + " from : left = " + oldLeftTime + "ms, right = " + oldRightTime + "ms");
                     Debug.Log(" -> to left = " + newLeftTime + "ms, right = " + newRightTime + "ms");
-                    Solvira.PersistentSingleton<MCT.Variables>.Instance.EditReactionTime(c, t, false, newLeftTime);
+                    Virtualis.PersistentSingleton<MCT.Variables>.Instance.EditReactionTime(c, t, false, newLeftTime);
                 }
                 if (oldRightTime != newRightTime)
                 {
                     Debug.Log("Condition " + c + " trial " + t + " from : left = " + oldLeftTime + "ms, right = " + oldRightTime + "ms");
                     Debug.Log(" -> to left = " + newLeftTime + "ms, right = " + newRightTime + "ms");
-                    Solvira.PersistentSingleton<MCT.Variables>.Instance.EditReactionTime(c, t, true, newRightTime);
+                    Virtualis.PersistentSingleton<MCT.Variables>.Instance.EditReactionTime(c, t, true, newRightTime);
                 }
                 SetReactionTime(c, t, false, newLeftTime);
                 SetReactionTime(c, t, true, newRightTime);
@@ -241,11 +241,11 @@ public class ReactionTimeEditor : Singleton<ReactionTimeEditor>
 
     public void Invalidate()
     {
-        Solvira.PersistentSingleton<MCT.Variables>.Instance.RemoveReactionTime(_c, _t, _right);
+        Virtualis.PersistentSingleton<MCT.Variables>.Instance.RemoveReactionTime(_c, _t, _right);
     }
     public void Restore()
     {
-        Solvira.PersistentSingleton<MCT.Variables>.Instance.RestoreReactionTime(_c, _t, _right);
+        Virtualis.PersistentSingleton<MCT.Variables>.Instance.RestoreReactionTime(_c, _t, _right);
     }
 
     public void Save()
@@ -256,7 +256,7 @@ public class ReactionTimeEditor : Singleton<ReactionTimeEditor>
         else
             cr.leftComputedReactionTime = _reactionTime;
 
-        Solvira.PersistentSingleton<MCT.Variables>.Instance.EditReactionTime(_c, _t, _right, _reactionTime);
+        Virtualis.PersistentSingleton<MCT.Variables>.Instance.EditReactionTime(_c, _t, _right, _reactionTime);
     }
 
     private (float, float) AutoCorrectReactionTime(ConditionRecord cr)

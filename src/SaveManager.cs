@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Solvira;
+using Virtualis;
 
 public class SaveManager : Singleton<SaveManager>
 {

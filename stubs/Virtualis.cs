@@ -1,5 +1,5 @@
-// Stand-in for the maker's Virtualis SDK: singletons, the ForEach extension, the devices and the patient
-// manager link. The force plates (StaticVR) play back a recording file that the host loads; the moving
+// Stand-in for the maker's Virtualis SDK: singletons, the ForEach extension, the devices, the patient
+// manager link and its device settings (one project whose plates measure 250 x 450 mm). The force plates (StaticVR) play back a recording file that the host loads; the moving
 // platform (MotionVR+) logs its commands and restarts that playback; the patient manager logs what it is sent.
 using System;
 using System.Collections.Generic;
@@ -50,9 +50,62 @@ namespace Virtualis.PatientManager
     }
 }
 
+namespace Virtualis.Tools
+{
+    public class StaticVRSetting
+    {
+        /// <summary>Size of one plate, in mm.</summary>
+        public Vector2 platformSize;
+    }
+}
+
+namespace Virtualis.Tools.PackageData
+{
+    public class ProjectPackageData
+    {
+        public object staticVR_staticVRSettings = new StaticVRSetting { platformSize = new Vector2(250, 450) };
+        public object staticVR_motionVRSettings = new StaticVRSetting { platformSize = new Vector2(250, 450) };
+        public object staticVR_staticVR_3_Settings = new StaticVRSetting { platformSize = new Vector2(250, 450) };
+    }
+}
+
+namespace Virtualis.PatientManager.Core
+{
+    using Virtualis.Tools.PackageData;
+
+    public class Project
+    {
+        public ProjectPackageData packageData = new ProjectPackageData();
+    }
+
+    public static class Projects
+    {
+        private static readonly Project _project = new Project();
+
+        public static Project GetProject() => _project;
+    }
+}
+
+namespace Virtualis.PatientManager.Settings
+{
+    public enum ForcePlateDevice
+    {
+        StaticVR,
+        MotionVR,
+        StaticVR_3_4,
+    }
+
+    public static class DeviceSettings
+    {
+        public static ForcePlateDevice GetForcePlateDevice() => ForcePlateDevice.MotionVR;
+    }
+}
+
 namespace Virtualis.Device.Platform
 {
     using Virtualis.Device.Platform.Internal;
+    using Virtualis.PatientManager.Core;
+    using Virtualis.Tools;
 
     public enum State
     {
@@ -67,6 +120,8 @@ namespace Virtualis.Device.Platform
 
         public static bool HasConsistentWeight() =>
             StaticVR_Manager.GetLeftWeight() is float left && StaticVR_Manager.GetRightWeight() is float right && left + right >= _personMinimumWeight;
+
+        public static Vector2 GetSize() => ((StaticVRSetting)Projects.GetProject().packageData.staticVR_motionVRSettings).platformSize;
     }
 
     public static class MotionVRPlus
