@@ -164,7 +164,7 @@ namespace MCT
             float ConvertVelocity(float platformAxis)
             {
                 var displacement = Mathf.Abs((platformAxis * 360F) / (2F));
-                var hypotenuse = 10 * PersistentSingleton<Variables>.Instance.PatientHeight * 0.5527F; // hypotenuse = Length of a shin/Length of a leg in m
+                var hypotenuse = 10 * PersistentSingleton<Variables>.Instance.PatientHeight * PlatformInputHandler.patientCGEstimation; // hypotenuse = Length of a shin/Length of a leg in m
 
                 return Mathf.Asin(displacement / hypotenuse) * Mathf.Rad2Deg;
             }

@@ -9,7 +9,7 @@ namespace MCT
 		/// <summary>
 		/// Patient's center of gravity single axis estimation.
 		/// </summary>
-		private const float patientCGEstimation = 0.5527f;
+		internal const float patientCGEstimation = 0.5527f;
 
 		/// <returns>
 		/// Platform Space displacement in centimeters.

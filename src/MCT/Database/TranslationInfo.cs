@@ -8,11 +8,6 @@ namespace MCT.Database
 	public class TranslationInfo
 	{
 		/// <summary>
-		/// Patient's center of gravity height estimation, as a part of the patient's height.
-		/// </summary>
-		private const float patientCGEstimation = 0.5527f;
-
-		/// <summary>
 		/// The six conditions, in the order of the test.
 		/// </summary>
 		public static readonly TranslationInfo[] Conditions =
@@ -40,7 +35,7 @@ namespace MCT.Database
 		/// <param name="patientHeightCm">Patient's height in cm</param>
 		/// <returns>Translation distance in cm.</returns>
 		public float GetTranslationCm (float patientHeightCm) =>
-			patientHeightCm * patientCGEstimation * Mathf.Sin (this.SwayAngle * Mathf.Deg2Rad);
+			patientHeightCm * PlatformInputHandler.patientCGEstimation * Mathf.Sin (this.SwayAngle * Mathf.Deg2Rad);
 
 		/// <returns>Translation duration in seconds.</returns>
 		public float GetTranslationTime () => this.Duration;
