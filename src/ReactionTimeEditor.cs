@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
 using Virtualis;
+using MCT.StateMachine;
 
 public class ReactionTimeEditor : Singleton<ReactionTimeEditor>
 {
@@ -72,7 +73,7 @@ public class ReactionTimeEditor : Singleton<ReactionTimeEditor>
             reactionTimeLabels[i].transform.parent.GetComponent<Button>().onClick.AddListener(() => EditValue(index));
             mouse.OnClick.AddListener(() =>
             {
-                _reactionTime = mouse.relativePosition.x * _maxTime - 0.5f;
+                _reactionTime = mouse.relativePosition.x * _maxTime - Pretesting.Duration;
                 Debug.Log(string.Format("Reaction time set to {0}s", _reactionTime));
             });
         }
@@ -117,19 +118,19 @@ public class ReactionTimeEditor : Singleton<ReactionTimeEditor>
         if (popUp.activeInHierarchy)
         {
             // Tabe Plot
-            popUpLine_reactionTime.anchorMax = new Vector2((_reactionTime + 0.5f) / _maxTime, 1);
-            popUpLine_reactionTime.anchorMin = new Vector2((_reactionTime + 0.5f) / _maxTime, 0);
+            popUpLine_reactionTime.anchorMax = new Vector2((_reactionTime + Pretesting.Duration) / _maxTime, 1);
+            popUpLine_reactionTime.anchorMin = new Vector2((_reactionTime + Pretesting.Duration) / _maxTime, 0);
             popUpLine_reactionTime_time.text = (_reactionTime * 1000f).ToString("F0") + " ms";
 
             // Cursor
             popUpLine_cursor.anchorMax = new Vector2(mouse.relativePosition.x, 1);
             popUpLine_cursor.anchorMin = new Vector2(mouse.relativePosition.x, 0);
-            float mouseReactionTime = mouse.relativePosition.x * _maxTime - 0.5f;
-            int velocityIndex = Mathf.Clamp(_velocities.FindIndex(x => x.time >= mouseReactionTime + 0.5f), 0, _velocities.Count);
+            float mouseReactionTime = mouse.relativePosition.x * _maxTime - Pretesting.Duration;
+            int velocityIndex = Mathf.Clamp(_velocities.FindIndex(x => x.time >= mouseReactionTime + Pretesting.Duration), 0, _velocities.Count);
             popUpLine_reactionTime_time.color = new Color(0.1f, 0.5f, 0.7f, Mathf.Clamp01(Mathf.Abs((mouseReactionTime - _reactionTime) / 0.11f) - 0.01f));
             if(velocityIndex > 0)
             {
-                float lerp = Mathf.InverseLerp(_velocities[velocityIndex - 1].time, _velocities[velocityIndex].time, mouseReactionTime + 0.5f);
+                float lerp = Mathf.InverseLerp(_velocities[velocityIndex - 1].time, _velocities[velocityIndex].time, mouseReactionTime + Pretesting.Duration);
                 float y = Mathf.Lerp(_velocities[velocityIndex - 1].value, _velocities[velocityIndex].value, lerp) / _maxVelocity;
                 popUpLine_cursor_dot.anchorMin = popUpLine_cursor_dot.anchorMax = new Vector2(0.5f, y);
             }
@@ -137,7 +138,7 @@ public class ReactionTimeEditor : Singleton<ReactionTimeEditor>
             {
                 popUpLine_cursor_dot.anchorMin = popUpLine_cursor_dot.anchorMax = new Vector2(0.5f, _velocities[velocityIndex].value / _maxVelocity);
             }
-            popUpLine_cursor_time.text = ((_velocities[velocityIndex].time - 0.5f) * 1000f).ToString("F0") + " ms";
+            popUpLine_cursor_time.text = ((_velocities[velocityIndex].time - Pretesting.Duration) * 1000f).ToString("F0") + " ms";
         }
     }
 
@@ -190,18 +191,18 @@ public class ReactionTimeEditor : Singleton<ReactionTimeEditor>
         _velocities_otherFoot[0].time = 0;
 
         // Setup UI
-        popUpBeforeMvt.anchorMax = new Vector2(0.5f / _maxTime, 1);
+        popUpBeforeMvt.anchorMax = new Vector2(Pretesting.Duration / _maxTime, 1);
         popUpThreshold.gameObject.SetActive(_triggerVelocity / _maxVelocity <= 0.9f);
         popUpThreshold.anchorMax = new Vector2(1, _triggerVelocity / _maxVelocity);
         var background = popUpThreshold.transform.Find("Background")?.GetComponent<RectTransform>();
         if (background != null)
-            background.anchorMin = new Vector2(0.5f / _maxTime, 0);
+            background.anchorMin = new Vector2(Pretesting.Duration / _maxTime, 0);
         popUpRenderer.Points = _velocities.Select(x => new Vector2(x.time / _maxTime, x.value / _maxVelocity)).ToArray();
 
         // Setup other foot
         float maxVelocity_other = Mathf.Max(_velocities_otherFoot.Select(x => x.value).ToArray()) * 1.1f;
-        popUpLine_otherFoot.anchorMax = new Vector2((_reactionTime_otherFoot + 0.5f) / _maxTime, 1);
-        popUpLine_otherFoot.anchorMin = new Vector2((_reactionTime_otherFoot + 0.5f) / _maxTime, 0);
+        popUpLine_otherFoot.anchorMax = new Vector2((_reactionTime_otherFoot + Pretesting.Duration) / _maxTime, 1);
+        popUpLine_otherFoot.anchorMin = new Vector2((_reactionTime_otherFoot + Pretesting.Duration) / _maxTime, 0);
         popUpRenderer_otherFoot.Points = _velocities_otherFoot.Select(x => new Vector2(x.time / _maxTime, x.value / maxVelocity_other)).ToArray();
 
         popUp.SetActive(true);
@@ -209,9 +210,9 @@ public class ReactionTimeEditor : Singleton<ReactionTimeEditor>
 
     public void OpenCanvas()
     {
-        for(int c = 0; c < 6; c++)
+        for(int c = 0; c < MCT.Variables.ConditionCount; c++)
         {
-            for(int t = 0; t < 3; t++)
+            for(int t = 0; t < MCT.Variables.TrialCount; t++)
             {
                 var cr = conditionRecords.Find(x => x.conditionIndex == c && x.trialIndex == t);
                 if (cr == null)
@@ -296,7 +297,7 @@ public class ReactionTimeEditor : Singleton<ReactionTimeEditor>
     {
         var velocities = isRight ? cr.rightVelocities : cr.leftVelocities;
 
-        int index = velocities.FindLastIndex(x => x.time < targetTime + 0.5f);
+        int index = velocities.FindLastIndex(x => x.time < targetTime + Pretesting.Duration);
 
         Debug.Log(" -> Target : " + targetTime + " ms -> index = " + index);
 
@@ -334,7 +335,7 @@ public class ReactionTimeEditor : Singleton<ReactionTimeEditor>
 
             Debug.Log(" -> End of backward falling curve at " + index + "(" + velocities[index].time + " ms)");
 
-            return velocities[index].time - 0.5f;
+            return velocities[index].time - Pretesting.Duration;
         }
     }
 

@@ -47,7 +47,7 @@ namespace MCT
 		{
 			var ageRange = PersistentSingleton<Variables>.Instance.AgeRange;
 
-			for (int i = 0; i < 6; i++)
+			for (int i = 0; i < Variables.ConditionCount; i++)
 			{
 				this._reactionTimeLeftNorm.SetValueAt (i, Variables.GetNorm(ageRange, ResultSection.ReactionTime_Left, i));
 				this._reactionTimeRightNorm.SetValueAt (i, Variables.GetNorm(ageRange, ResultSection.ReactionTime_Right, i));

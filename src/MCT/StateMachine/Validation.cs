@@ -24,7 +24,7 @@ namespace MCT.StateMachine
             // Chose next condition parameter from patient scenario selected.
             _sharedData.ValidationPopup.SetNextTranslationInfo(
                 _sharedData.GetNextTranslationInfo(),
-                (_sharedData.CurrentTrialIndex + 1) % 3
+                (_sharedData.CurrentTrialIndex + 1) % Variables.TrialCount
             );
 
             _sharedData.ValidationPopup.Show();
