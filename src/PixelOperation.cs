@@ -20,7 +20,7 @@ public static class PixelOperation
     public static Color32 WhitenTransparency(Color32 src)
     {
         float alpha = src.a / 255f;
-        src = Color32.Lerp(src, new Color32(255, 255, 255, 255), 1 - alpha);
+        src = Color32.Lerp(src, Color.white, 1 - alpha);
         src.a = 255;
         return src;
     }

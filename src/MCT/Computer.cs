@@ -349,7 +349,7 @@ namespace MCT
                 return (minimumIndices, maximumIndices);
             }
 
-            var extremumSearch = new bool();
+            bool extremumSearch;
 
             if (values.First() > values.ElementAt(1))
             {

@@ -39,7 +39,7 @@ namespace MCT
 		/// </returns>
 		public static SideValues<Vector2> GetCOPsRelativeSpace ()
 		{
-			return ((Vector2, Vector2))(
+			return (
 				(Vector2)StaticVR_Manager.GetRawLeftCoP (),
 				(Vector2)StaticVR_Manager.GetRawRightCoP ()
 			);

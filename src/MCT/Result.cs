@@ -12,7 +12,7 @@ namespace MCT
 		{
 			get => new Result
 			{
-				FootResults = (SideValues<OneFootResult>)(OneFootResult.Zero, OneFootResult.Zero),
+				FootResults = (OneFootResult.Zero, OneFootResult.Zero),
 				WeightSymmetry = 0,
 				ReactionStrength = 0
 			};

@@ -9,7 +9,7 @@ namespace MCT
 
 		public SideValues<T> Map (Func<T, T> func)
 		{
-			return (SideValues<T>)(
+			return (
 				func.Invoke (this.Left),
 				func.Invoke (this.Right)
 			);

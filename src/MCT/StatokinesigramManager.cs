@@ -26,7 +26,6 @@ namespace MCT
 		public void ClearRecords ()
 		{
 			_statokinesigramRecords.Clear ();
-			_statokinesigramRecords.AsReadOnly ();
 		}
 
 		public void StartRecording ()

@@ -21,10 +21,7 @@ namespace MCT.StateMachine
 
         public override void Enter()
         {
-            var translationInfos = ComputeSurgeTimeSpeed(_sharedData);
-            var surgeCm = translationInfos.surgeCm;
-            var time = translationInfos.time;
-            var speedCm = translationInfos.speedCm;
+            var (surgeCm, time, speedCm) = ComputeSurgeTimeSpeed(_sharedData);
 
             _translationTimeRemaining = time;
             _sharedData.TranslationTime = time;
@@ -85,7 +82,7 @@ namespace MCT.StateMachine
             float time = sharedData.TranslationTime + Time.deltaTime;
 
             // Compute translation speed.
-            float speedCm = (float)translationCm / time;
+            float speedCm = translationCm / time;
 
             // In case of backward translation, we need to know previous position.
 
