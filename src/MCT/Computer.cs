@@ -105,15 +105,15 @@ namespace MCT
             var smoothedY = AssembleDataToRecord(resampledY.Select(recordY => recordY.Time), GetSmooth(GetSmooth(resampledY.Select(record => record.Value))));
             var (yAxisLocalMinimaIndices, yAxisLocalMaximaIndices) = GetExtrema(smoothedY.Select(record => record.Value));
             var inflectionPointYIndex = 0;
-            var minimaDistanceToReactionTime = float.MaxValue;
+            var minimumDistanceToReactionTime = float.MaxValue;
 
             foreach (var maximumIndex in yAxisLocalMaximaIndices.Select(maximum => new { maximum, time = smoothedY[maximum].Time }).Where(maximumTimePair => maximumTimePair.time >= reactionTime).Select(maximumTimePair => maximumTimePair.maximum))
             {
                 var distanceToReactionTime = Mathf.Abs(smoothedY[maximumIndex].Time - reactionTime);
 
-                if (distanceToReactionTime < minimaDistanceToReactionTime)
+                if (distanceToReactionTime < minimumDistanceToReactionTime)
                 {
-                    minimaDistanceToReactionTime = distanceToReactionTime;
+                    minimumDistanceToReactionTime = distanceToReactionTime;
                     inflectionPointYIndex = maximumIndex;
                 }
             }
@@ -169,26 +169,26 @@ namespace MCT
                 return Mathf.Asin(displacement / hypotenuse) * Mathf.Rad2Deg;
             }
 
-            var firstExtremumIndex = 0;
-            var secondExtremumIndex = 0;
+            var minimumIndex = 0;
+            var maximumIndex = 0;
 
             for (int i = 0; i < recordsSelection.Count; i++)
             {
-                if (recordsSelection[i].Value > recordsSelection[secondExtremumIndex].Value)
+                if (recordsSelection[i].Value > recordsSelection[maximumIndex].Value)
                 {
-                    secondExtremumIndex = i;
+                    maximumIndex = i;
                 }
 
-                if (recordsSelection[i].Value < recordsSelection[firstExtremumIndex].Value)
+                if (recordsSelection[i].Value < recordsSelection[minimumIndex].Value)
                 {
-                    firstExtremumIndex = i;
+                    minimumIndex = i;
                 }
             }
 
-            var being = firstExtremumIndex == 0 ? secondExtremumIndex : secondExtremumIndex == 0 ? firstExtremumIndex : Mathf.Min(firstExtremumIndex, secondExtremumIndex);
+            var turningPointIndex = minimumIndex == 0 ? maximumIndex : maximumIndex == 0 ? minimumIndex : Mathf.Min(minimumIndex, maximumIndex);
 
-            firstVelocity = (recordsSelection[being].Value - recordsSelection[0].Value) / (recordsSelection[being].Time - recordsSelection[0].Time);
-            secondVelocity = (recordsSelection[recordsSelection.Count - 1].Value - recordsSelection[being].Value) / (recordsSelection[recordsSelection.Count - 1].Time - recordsSelection[being].Time);
+            firstVelocity = (recordsSelection[turningPointIndex].Value - recordsSelection[0].Value) / (recordsSelection[turningPointIndex].Time - recordsSelection[0].Time);
+            secondVelocity = (recordsSelection[recordsSelection.Count - 1].Value - recordsSelection[turningPointIndex].Value) / (recordsSelection[recordsSelection.Count - 1].Time - recordsSelection[turningPointIndex].Time);
 
             Debug.Log($"Velocities : {ConvertVelocity(firstVelocity)} {ConvertVelocity(secondVelocity)}");
 
@@ -200,14 +200,14 @@ namespace MCT
             var aboveSequences = records
                 .SplitIntoSequences(record => record.Value >= average)
                 .Where(sequence => sequence.Count >= 2)
-                .Select(sequence => ComputeVelocities2(sequence));
+                .Select(sequence => ComputeBackwardVelocities(sequence));
 
             var averageAbove = aboveSequences.MergeSequences().Select(velocityRecord => velocityRecord.Value).Average();
 
             var averageBelow = records
                 .SplitIntoSequences(record => record.Value <= average)
                 .Where(sequence => sequence.Count >= 2)
-                .Select(sequence => ComputeVelocities2(sequence))
+                .Select(sequence => ComputeBackwardVelocities(sequence))
                 .MergeSequences().Select(velocityRecord => velocityRecord.Value).Average();
             return (averageAbove, averageBelow);
         }
@@ -272,7 +272,7 @@ namespace MCT
 
             return result;
         }
-        public static List<Record<float>> ComputeVelocities2(IEnumerable<Record<float>> records)
+        public static List<Record<float>> ComputeBackwardVelocities(IEnumerable<Record<float>> records)
         {
             var result = new List<Record<float>>();
             var previousRecord = default(Record<float>);

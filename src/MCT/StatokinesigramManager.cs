@@ -100,11 +100,11 @@ namespace MCT
 
 		private void PlaceLeft (bool coherent = true)
 		{
-			var leftObject = GameObject.FindGameObjectsWithTag ("COPLeft");
+			var leftObjects = GameObject.FindGameObjectsWithTag ("COPLeft");
 
-			if (leftObject != null)
+			if (leftObjects != null)
 			{
-				var copsLeft = leftObject.Select (go => go.GetComponent<PlateCOPPlacement> ());
+				var copsLeft = leftObjects.Select (go => go.GetComponent<PlateCOPPlacement> ());
 
 				if (!coherent)
 				{
