@@ -92,12 +92,13 @@ public static class StepUtilities
         var stepInfo = GetSimpleStepInfo(min, max, maxGraduationNb - 1f);
         var result = new List<float>();
 
-        float currentGraduation = startPointIsMax ? max : min;
+        float firstGraduation = startPointIsMax ? max : min;
+        float currentGraduation = firstGraduation;
         float step = startPointIsMax ? -stepInfo.simpleStep : stepInfo.simpleStep;
         for(int i = 0; i < stepInfo.stepNumber + 1f && min <= currentGraduation && currentGraduation <= max; i++)
         {
             result.Add(currentGraduation);
-            currentGraduation = (startPointIsMax ? max : min) + (i + 1) * step;
+            currentGraduation = firstGraduation + (i + 1) * step;
         }
 
         return result;
