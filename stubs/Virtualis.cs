@@ -1,6 +1,7 @@
 // Stand-in for the maker's Virtualis SDK: singletons, the ForEach extension, the devices, the patient
-// manager link and its device settings (one project whose plates measure 250 x 450 mm). The force plates (StaticVR) play back a recording file that the host loads; the moving
-// platform (MotionVR+) logs its commands and restarts that playback; the patient manager logs what it is sent.
+// manager link and its device settings (one project whose plates measure 250 x 450 mm). The force
+// plates (StaticVR) play back a recording file that the host loads; the moving platform (MotionVR+)
+// logs its commands and restarts that playback; the patient manager logs what it is sent.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
